@@ -1,0 +1,120 @@
+using System;
+using System.IO;
+using System.Net.Sockets;
+using System.Net;
+
+namespace SMS_Server
+{
+    class Action_Forward2TCP : Incoming_Action
+    {
+        public string ActionName;
+        public string ActionFormat;
+        public string[] ParamNames;
+        public string IP;
+        public int Port;
+        public bool HasResponse;
+        public bool GetResult(string PhoneNumber, object[] Params, out string result)
+        {
+            if (ActionFormat == "")
+            {
+                string s = "";
+                foreach (string ss in Params)
+                {
+                    if (s != "") s += " ";
+                    s += ss;
+                }
+                return GetResult(PhoneNumber, s, out result);
+            }
+
+            if (ParamNames == null)
+            {
+                ActionFormat = ActionFormat.Replace("[", "").Replace("]", "");
+                ParamNames = ActionFormat.Split(' ');
+            }
+
+            if (Params.Length != ParamNames.Length)
+            {
+                string s = "Please write in the given format " + this.ActionName.ToUpper();
+                for (int i = 0; i < ParamNames.Length; i++)
+                {
+                    s += " ";
+                    s += "[" + ParamNames[i] + "]";
+                }
+                result = s;
+                return true;
+            }
+
+            string message = "PhoneNumber=" + PhoneNumber;
+            for (int i = 0; i < ParamNames.Length; i++)
+            {
+                if (message != "") message += "&";
+                message += ParamNames[i] + "=" + Params[i];
+            }
+            try
+            {
+                TcpClient client = new TcpClient();
+                client.Connect(System.Net.IPAddress.Parse(IP), Port);
+                client.SendTimeout = 1000;
+                client.ReceiveTimeout = 1000;
+
+                StreamWriter wr = new StreamWriter(client.GetStream());
+                wr.WriteLine(message);
+                wr.Flush();
+
+                result = "";
+                StreamReader re = new StreamReader(client.GetStream());
+                result = result + re.ReadLine();
+
+                client.Close();
+            }
+            catch (Exception ex)
+            {
+                System.Diagnostics.EventLog eventLog = new System.Diagnostics.EventLog();
+                eventLog.Log = "Application";
+                eventLog.MachineName = ".";
+                eventLog.Source = "SMS Server";
+                eventLog.WriteEntry("Error in Forward2TCP: " + ex.Message, System.Diagnostics.EventLogEntryType.Error);
+
+                result = "";
+                return false;
+            }
+            return HasResponse;
+        }
+        public bool GetResult(string PhoneNumber, string data, out string result)
+        {
+            string message = "PhoneNumber=" + PhoneNumber;
+            message = message + "&message=" + data;
+
+            try
+            {
+                TcpClient client = new TcpClient();
+                client.Connect(System.Net.IPAddress.Parse(IP), Port);
+                client.SendTimeout = 1000;
+                client.ReceiveTimeout = 1000;
+                StreamWriter wr = new StreamWriter(client.GetStream());
+                wr.WriteLine(message);
+                wr.Flush();
+
+                result = "";
+                StreamReader re = new StreamReader(client.GetStream());
+                result = result + re.ReadLine();
+
+                client.Close();
+            }
+            catch (Exception ex)
+            {
+                result = "";
+                DataAccess db = new DataAccess(Global.GetUsageDatabaseName(), Global.DatabasePassword);
+                db.CommandString = "INSERT INTO ErrorList(ClassName, Args, Error, ErrorDate) VALUES (@ClassName, @Args, @Error, @ErrorDate)";
+                db.AddParameter("@ClassName", "Forward2TCP");
+                db.AddParameter("@Args", "");
+                db.AddParameter("@Error", ex.Message);
+                db.AddParameter("@ErrorDate", DateTime.Now);
+                db.ExecuteNonQuery();
+                db.Close();
+                return false;
+            }
+            return HasResponse;
+        }
+    }
+}
