@@ -6,7 +6,7 @@ namespace SMS_Server
     /// Forwards the message to URL with the chosen method; HasResponse marks whether a reply is
     /// expected.
     /// </summary>
-    public class Action_Forward2HTTP : Incoming_Action
+    public partial class Action_Forward2HTTP : Incoming_Action
     {
         public int actionID;
         public String ActionName;

@@ -6,7 +6,7 @@ namespace SMS_Server
     /// Describes a row insert into TableName through the chosen connector; ResponseColumns and
     /// ResponseFormat build a reply only when HasResponse is set.
     /// </summary>
-    public class Action_Insert : Incoming_Action
+    public partial class Action_Insert : Incoming_Action
     {
         public int actionID;
         public String ActionName;

@@ -6,7 +6,7 @@ namespace SMS_Server
     /// Describes a database search through the chosen connector, answered with ResponseColumns laid
     /// out by ResponseFormat.
     /// </summary>
-    public class Action_Search : Incoming_Action
+    public partial class Action_Search : Incoming_Action
     {
         public int actionID;
         public String ActionName;

@@ -5,7 +5,7 @@ namespace SMS_Server
     /// <summary>
     /// Holds a fixed reply for an incoming message; ToString shows the action type, not ActionName.
     /// </summary>
-    public class Action_StaticResponse : Incoming_Action
+    public partial class Action_StaticResponse : Incoming_Action
     {
         public int actionID;
         public String ActionName;

@@ -7,7 +7,7 @@ namespace SMS_Server
     /// A named function whose Actions list is kept in order; it starts empty, and ToString shows
     /// FunctionName for list display.
     /// </summary>
-    public class Function
+    public partial class Function
     {
         public int FunctionID;
         public String FunctionName = "";

@@ -3,7 +3,7 @@ namespace SMS_Server
     /// <summary>
     /// Common interface for every action, so a Function can hold mixed action types in one list.
     /// </summary>
-    public interface Incoming_Action
+    public partial interface Incoming_Action
     {
         ActionTypes ActionType();
         long ActionID();

@@ -247,14 +247,14 @@ namespace SMS_Server_Manager
                     function.FunctionID = (int)functionID;
                     function.ParamFormat = paramFormat;
                     function.Actions = new List<Incoming_Action>();
-                    Global.Functions.Add(function);
+                    Global.Tasks.Add(functionName, function);
                 }
 
                 SMS_Server.Function unknown = new SMS_Server.Function();
                 unknown.FunctionName = "Unknown";
                 unknown.FunctionID = 0;
                 unknown.ParamFormat = "";
-                Global.Functions.Add(unknown);
+                Global.Tasks.Add(unknown.FunctionName, unknown);
                 db.Reader.Close();
             }
             catch
@@ -266,7 +266,7 @@ namespace SMS_Server_Manager
             }
 
             int j = 0;
-            foreach (SMS_Server.Function fun in Global.Functions)
+            foreach (SMS_Server.Function fun in Global.Tasks.Values)
             {
                 db.ClearParameters();
                 db.CommandString = "SELECT * FROM Action_Static WHERE FunctionName=@FunctionName;";
@@ -284,10 +284,10 @@ namespace SMS_Server_Manager
                 db.Reader.Close();
 
                 IntParam labeld = fproc;
-                this.Invoke(labeld, new object[] { (int)(((decimal)j / (decimal)Global.Functions.Count)*100) });
+                this.Invoke(labeld, new object[] { (int)(((decimal)j / (decimal)Global.Tasks.Count)*100) });
 
                 IntParam labell = oproc;
-                this.Invoke(labell, new object[] { 30+(int)(((decimal)j / (decimal)Global.Functions.Count) * 50) });
+                this.Invoke(labell, new object[] { 30+(int)(((decimal)j / (decimal)Global.Tasks.Count) * 50) });
 
                 db.ClearParameters();
                 db.CommandString = "SELECT * FROM Action_SMS_Email WHERE FunctionName=@FunctionName;";
@@ -310,10 +310,10 @@ namespace SMS_Server_Manager
                 db.Reader.Close();
 
                 IntParam labelb = fproc;
-                this.Invoke(labelb, new object[] { (int)(((decimal)j / (decimal)Global.Functions.Count) * 100) });
+                this.Invoke(labelb, new object[] { (int)(((decimal)j / (decimal)Global.Tasks.Count) * 100) });
 
                 IntParam labelm = oproc;
-                this.Invoke(labelm, new object[] { 30 + (int)(((decimal)j / (decimal)Global.Functions.Count) * 50) });
+                this.Invoke(labelm, new object[] { 30 + (int)(((decimal)j / (decimal)Global.Tasks.Count) * 50) });
 
                 db.ClearParameters();
                 db.CommandString = "SELECT * FROM Action_ToHTTP WHERE FunctionName=@FunctionName;";
@@ -337,10 +337,10 @@ namespace SMS_Server_Manager
                 db.Reader.Close();
 
                 IntParam labelc = fproc;
-                this.Invoke(labelc, new object[] { (int)(((decimal)j / (decimal)Global.Functions.Count) * 100) });
+                this.Invoke(labelc, new object[] { (int)(((decimal)j / (decimal)Global.Tasks.Count) * 100) });
 
                 IntParam labeln = oproc;
-                this.Invoke(labeln, new object[] { 30 + (int)(((decimal)j / (decimal)Global.Functions.Count) * 50) });
+                this.Invoke(labeln, new object[] { 30 + (int)(((decimal)j / (decimal)Global.Tasks.Count) * 50) });
 
                 db.ClearParameters();
                 db.CommandString = "SELECT * FROM Action_ToTCP WHERE FunctionName=@FunctionName;";
@@ -360,10 +360,10 @@ namespace SMS_Server_Manager
                 db.Reader.Close();
 
                 IntParam labele = fproc;
-                this.Invoke(labele, new object[] { (int)(((decimal)j / (decimal)Global.Functions.Count) * 100) });
+                this.Invoke(labele, new object[] { (int)(((decimal)j / (decimal)Global.Tasks.Count) * 100) });
 
                 IntParam labelo = oproc;
-                this.Invoke(labelo, new object[] { 30 + (int)(((decimal)j / (decimal)Global.Functions.Count) * 50) });
+                this.Invoke(labelo, new object[] { 30 + (int)(((decimal)j / (decimal)Global.Tasks.Count) * 50) });
                 
                 db.ClearParameters();
                 db.CommandString = "SELECT * FROM Action_Search WHERE FunctionName=@FunctionName;";
@@ -393,10 +393,10 @@ namespace SMS_Server_Manager
                 db.Reader.Close();
 
                 IntParam labelf = fproc;
-                this.Invoke(labelf, new object[] { (int)(((decimal)j / (decimal)Global.Functions.Count) * 100) });
+                this.Invoke(labelf, new object[] { (int)(((decimal)j / (decimal)Global.Tasks.Count) * 100) });
 
                 IntParam labelp = oproc;
-                this.Invoke(labelp, new object[] { 30 + (int)(((decimal)j / (decimal)Global.Functions.Count) * 50) });
+                this.Invoke(labelp, new object[] { 30 + (int)(((decimal)j / (decimal)Global.Tasks.Count) * 50) });
                 
                 db.ClearParameters();
                 db.CommandString = "SELECT * FROM Action_Insert WHERE FunctionName=@FunctionName;";
@@ -430,10 +430,10 @@ namespace SMS_Server_Manager
                 db.Reader.Close();
 
                 IntParam label16 = fproc;
-                this.Invoke(label16, new object[] { (int)((++j / (decimal)Global.Functions.Count) * 100) });
+                this.Invoke(label16, new object[] { (int)((++j / (decimal)Global.Tasks.Count) * 100) });
 
                 IntParam label17 = oproc;
-                this.Invoke(label17, new object[] { 30 + (int)((j / (decimal)Global.Functions.Count) * 50) });
+                this.Invoke(label17, new object[] { 30 + (int)((j / (decimal)Global.Tasks.Count) * 50) });
             }
 
             StringParam label20 = labelsrc;
@@ -468,7 +468,7 @@ namespace SMS_Server_Manager
             db.ExecuteReader();
             if (db.Reader.Read())
             {
-                Global.AllowedCountryCodes = db.Reader.GetString(0);
+                Global.AllowedCountryCodes = db.Reader.GetString(0).Split(',');
                 db.Reader.Close();
             }
             else

@@ -9,15 +9,9 @@ namespace SMS_Server
     /// Sends an incoming command to the configured URL as form-style fields. When HasResponse is
     /// set, the page body comes back as the reply.
     /// </summary>
-    class Action_Forward2HTTP : Incoming_Action
+    partial class Action_Forward2HTTP : Incoming_Action
     {
-        public string ActionName;
-        public string ActionFormat;
         public string[] ParamNames;
-        public string URL = "";
-        public HttpMetod Method;
-
-        public bool HasResponse;
 
         /// <summary>
         /// A true return tells the caller to text result back to the sender. A wrong word count
@@ -164,10 +158,6 @@ namespace SMS_Server
 
            
             return HasResponse;
-        }
-        public enum HttpMetod
-        {
-            GET,POST
         }
     }
 }

@@ -7,12 +7,27 @@ namespace SMS_Server
 {
     class Action_Forward2TCP : Incoming_Action
     {
+        public int actionID;
         public string ActionName;
         public string ActionFormat;
         public string[] ParamNames;
         public string IP;
         public int Port;
         public bool HasResponse;
+
+        public ActionTypes ActionType()
+        {
+            return ActionTypes.Forword2TCP;
+        }
+        public override string ToString()
+        {
+            return ActionType().ToString();
+        }
+
+        public long ActionID()
+        {
+            return actionID;
+        }
         public bool GetResult(string PhoneNumber, object[] Params, out string result)
         {
             if (ActionFormat == "")

@@ -7,18 +7,9 @@ namespace SMS_Server
     /// Inserts one row built from the sender's words. When HasResponse is set, it then reads
     /// columns back from the matching row and fills ResponseFormat with them.
     /// </summary>
-    class Action_Insert : Incoming_Action
+    partial class Action_Insert : Incoming_Action
     {
-        public string ActionName;
-        public string ActionFormat;
         public string[] ParamNames;
-        public Connectors Connector;
-        public string ConnectionString;
-        public string TableName;
-        public string Columns;
-        public bool HasResponse;
-        public string ResponseColumns;
-        public string ResponseFormat;
 
         public bool GetResult(string PhoneNumber, object[] Params, out string result)
         {
@@ -187,12 +178,6 @@ namespace SMS_Server
             }
 
             return HasResponse;
-        }
-
-
-        public enum Connectors
-        {
-            SQL, OleDb, Odbc
         }
     }
 }

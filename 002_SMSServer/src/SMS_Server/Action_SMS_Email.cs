@@ -8,11 +8,26 @@ namespace SMS_Server
     /// </summary>
     class Action_SMS_Email : Incoming_Action
     {
+        public int actionID;
         public string ActionName;
         public string ActionFormat;
         public string[] ParamNames;
         public string Address;
         public SendingMode Mode;
+
+        public ActionTypes ActionType()
+        {
+            return ActionTypes.SMS_Email;
+        }
+        public override string ToString()
+        {
+            return ActionType().ToString();
+        }
+
+        public long ActionID()
+        {
+            return actionID;
+        }
 
         public bool GetResult(string PhoneNumber, object[] Params, out string result)
         {

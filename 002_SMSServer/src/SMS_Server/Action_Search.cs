@@ -6,17 +6,9 @@ namespace SMS_Server
     /// <summary>
     /// Runs a SELECT filtered by the sender's words and replies with at most five formatted rows.
     /// </summary>
-    class Action_Search : Incoming_Action
+    partial class Action_Search : Incoming_Action
     {
-        public string ActionName;
-        public string ActionFormat;
         public string[] ParamNames;
-        public Connectors Connector;
-        public string ConnectionString;
-        public string TableName;
-        public string SearchColumns;
-        public string ResponseColumns;
-        public string ResponseFormat;
 
         public bool GetResult(string PhoneNumber, object[] Params, out string result)
         {
@@ -168,12 +160,6 @@ namespace SMS_Server
             }
 
             return true;
-        }
-
-
-        public enum Connectors
-        {
-            SQL, OleDb, Odbc
         }
     }
 }

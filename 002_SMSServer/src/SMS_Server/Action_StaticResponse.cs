@@ -3,11 +3,8 @@ using System.Text;
 
 namespace SMS_Server
 {
-	class Action_StaticResponse : Incoming_Action
+	partial class Action_StaticResponse : Incoming_Action
 	{
-		public string ActionName;
-		public string ActionFormat;
-		public string ResponseString;
 		public string[] ParamNames;
 
 		public bool GetResult(string PhoneNumber, object[] Params, out string result)

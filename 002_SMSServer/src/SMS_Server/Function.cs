@@ -6,12 +6,8 @@ namespace SMS_Server
     /// <summary>
     /// Maps a command word to the actions that run for it.
     /// </summary>
-    public class Function
+    public partial class Function
     {
-        public string FunctionName = "";
-        public string ParamFormat = "";
-        public List<Incoming_Action> Actions = new List<Incoming_Action>();
-
         public static bool Execute(SMSMessage sms)
         {
             string phoneno = sms.PhoneNo;

@@ -4,7 +4,7 @@ namespace SMS_Server
     /// Handler for a command sent by text message; returns whether it succeeded and sets the reply
     /// text in result.
     /// </summary>
-    public interface Incoming_Action
+    public partial interface Incoming_Action
     {
         /// <summary>
         /// Processes messages like: 
