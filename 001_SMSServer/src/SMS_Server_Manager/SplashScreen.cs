@@ -86,7 +86,7 @@ namespace SMS_Server_Manager
             this.Invoke(label4, new object[] { "Checking file..." });
 
             // Check existance of config texts
-            if (!File.Exists(app_path + "\\config\\config.src"))
+            if (!File.Exists(app_path + "\\Config\\config.src"))
             {
                 try
                 {
@@ -106,7 +106,7 @@ namespace SMS_Server_Manager
                     long total = res.ContentLength;
                     long Total_Downloaded = 0;
                     byte[] downBuffer = new byte[1024];
-                    FileStream stream = new FileStream(app_path + "\\config\\config.src", FileMode.Create, FileAccess.Write);
+                    FileStream stream = new FileStream(app_path + "\\Config\\config.src", FileMode.Create, FileAccess.Write);
 
                     while (true)
                        {
@@ -149,7 +149,7 @@ namespace SMS_Server_Manager
             IntParam label9 = oproc;
             this.Invoke(label9, new object[] { 20 });
 
-            String cache_file_path = app_path + "\\App_data\\ManageConfig.sdf";
+            String cache_file_path = app_path + "\\App_Data\\ManageConfig.sdf";
             if (File.Exists(cache_file_path))
             {
                 StringParam label10 = labelsrc;
@@ -170,7 +170,7 @@ namespace SMS_Server_Manager
             this.Invoke(label12, new object[] { "Generating cache..." });
             try
             {
-                FileStream rstream = new FileStream(app_path+"\\config\\config.src", FileMode.Open, FileAccess.Read);
+                FileStream rstream = new FileStream(app_path+"\\Config\\config.src", FileMode.Open, FileAccess.Read);
                 FileStream wstream = new FileStream(cache_file_path, FileMode.Create, FileAccess.Write);
 
                 int Size = 0;
@@ -212,7 +212,7 @@ namespace SMS_Server_Manager
                 this.Invoke(label14, new object[] { "Caching error, Please re-start the computer and try again." });
                 return;
             }
-            String usages_file_path = app_path + "\\App_data\\Usages.sdf";
+            String usages_file_path = app_path + "\\App_Data\\Usages.sdf";
 
             if (!File.Exists(usages_file_path))
             {
@@ -259,7 +259,7 @@ namespace SMS_Server_Manager
             }
             catch
             {
-                File.Delete(app_path + "\\config\\config.src");
+                File.Delete(app_path + "\\Config\\config.src");
                 StringParam msg1 = msgproc;
                 this.Invoke(msg1, new object[] { "Cleaning up old data. Please restart the application. Your configuration data will be lost." });
                 return;

@@ -145,12 +145,12 @@ namespace SMS_Server
             comPort.DiscardInBuffer();
             comPort.Write(command);
             string answer = "";
-            char[] buffer = new char[256];
+            byte[] buffer = new byte[256];
             while (!answer.EndsWith(expected))
             {
                 if (answer.EndsWith("ERROR\r\n"))
                     throw new Exception("The modem answered ERROR to " + command.Trim());
-                answer += new string(buffer, 0, comPort.Read(buffer, 0, buffer.Length));
+                answer += comPort.Encoding.GetString(buffer, 0, comPort.Read(buffer, 0, buffer.Length));
             }
             return answer;
         }

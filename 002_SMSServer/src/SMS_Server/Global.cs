@@ -100,7 +100,7 @@ namespace SMS_Server
 
 		public static string GetConfigurationDatabaseName()
 		{
-			return "Config";
+			return "ManageConfig";
 		}
 
 		/// <summary>
@@ -191,6 +191,18 @@ namespace SMS_Server
 		}
 		public static void IncreamentUsages(string functionName)
 		{
+			// As in Message_Processor, a failure is swallowed: a throw here would send
+			// Function.Execute into its "Unknown" branch.
+			try
+			{
+				DataAccess da = new DataAccess(GetUsageDatabaseName(), DatabasePassword);
+				da.CommandString = "INSERT INTO Usages (FunctionName, UsageDate) VALUES (@FunctionName, @UsageDate);";
+				da.AddParameter("@FunctionName", functionName);
+				da.AddParameter("@UsageDate", DateTime.Now);
+				da.ExecuteNonQuery();
+				da.Close();
+			}
+			catch { }
 		}
 		/// <summary>
 		/// Copies ManageConfig.sdf to config\config.src in 1 KB chunks. Returns false on any I/O

@@ -169,7 +169,7 @@ namespace SMS_Server
                     Global.SendSMS(number, Message);
             }
             if (!Global.DeviceManager.SystemConfigured) errorString = "There is an issue with the GSM device";
-            else errorString = "SUCCESS";
+            else if (errorString == "") errorString = "SUCCESS";
             return errorString;
         }
         private string GetDeviceList()

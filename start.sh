@@ -1,0 +1,22 @@
+#!/usr/bin/env bash
+# Starts the SMS server here: the download stand-in, Xvfb when there is no DISPLAY, the program
+# under Mono, and in the foreground the stand-in modem: type "+NUMBER text" to give it an SMS;
+# each SMS sent prints as "SENT +NUMBER text". Ctrl-D or Ctrl-C ends it all.
+# Usage: ./start.sh [IMEI] [NUMBER]
+set -u
+cd "$(dirname "$0")"
+exe=bin/Debug/net48/SMS_Server_Manager.exe
+lib=stubs/modem/ptyioctl.so
+[ -f $exe ] || dotnet build SMS_Server_Manager.csproj >&2 || exit 1
+[ -f $lib ] || gcc -shared -fPIC -o $lib stubs/modem/ptyioctl.c -ldl || exit 1
+host=$(grep -o 'http://[^/]*' 001_SMSServer/src/SMS_Server_Manager/SplashScreen.cs | cut -c8-)
+grep -q " $host\$" /etc/hosts || echo "127.0.0.1 $host" >> /etc/hosts
+trap 'kill $(jobs -p) 2>/dev/null' EXIT
+python3 -m http.server 80 --bind 127.0.0.1 --directory stubs/download >/dev/null 2>&1 &
+if [ -z "${DISPLAY:-}" ]; then
+    Xvfb :77 >/dev/null 2>&1 &
+    export DISPLAY=:77
+fi
+rm -f /dev/ttyUSB0
+(while [ ! -e /dev/ttyUSB0 ]; do sleep 0.2; done; MONO_IOMAP=all LD_PRELOAD=$PWD/$lib exec mono $exe) &
+python3 stubs/modem/modem.py "${1:-356938035643809}" "${2:-+15550000}"
