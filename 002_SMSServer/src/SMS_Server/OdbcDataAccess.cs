@@ -18,7 +18,8 @@ namespace SMS_Server
             }
             set
             {
-                Command.CommandText = value;
+                // ODBC binds by position to "?" markers, so each @name marker becomes one.
+                Command.CommandText = System.Text.RegularExpressions.Regex.Replace(value, @"@\w+", "?");
             }
         }
 
