@@ -7,7 +7,7 @@ set -u
 cd "$(dirname "$0")"
 exe=bin/Debug/net48/SMS_Server_Manager.exe
 lib=stubs/modem/ptyioctl.so
-[ -f $exe ] || dotnet build SMS_Server_Manager.csproj >&2 || exit 1
+dotnet build -v q -nologo -clp:ErrorsOnly SMS_Server_Manager.csproj >&2 || exit 1
 [ -f $lib ] || gcc -shared -fPIC -o $lib stubs/modem/ptyioctl.c -ldl || exit 1
 host=$(grep -o 'http://[^/]*' 001_SMSServer/src/SMS_Server_Manager/SplashScreen.cs | cut -c8-)
 grep -q " $host\$" /etc/hosts || echo "127.0.0.1 $host" >> /etc/hosts
