@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -34,6 +35,17 @@ public class ActionTests
         return file;
     }
 
+    /// <summary>
+    /// How many of this process's open files are the database file.
+    /// </summary>
+    static int OpenHandles(string file)
+    {
+        Process find = Process.Start(new ProcessStartInfo("find", "/proc/" + Process.GetCurrentProcess().Id + "/fd -lname " + file) { UseShellExecute = false, RedirectStandardOutput = true });
+        string output = find.StandardOutput.ReadToEnd();
+        find.WaitForExit();
+        return output.Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries).Length;
+    }
+
     [Fact]
     public void StaticResponseFillsPlaceholdersOrGivesTheFormat()
     {
@@ -56,6 +68,9 @@ public class ActionTests
         Action_Search action = new Action_Search { ActionName = "DO", ActionFormat = "[item]", Connector = Action_Search.Connectors.Odbc, ConnectionString = "Driver=SQLite3;Database=" + file, TableName = "Items", SearchColumns = "Name=[item]", ResponseColumns = "Name,Price", ResponseFormat = "[Name] at [Price]" };
         Assert.Equal(new[] { "+15551234 1. red pen at 2. 2. blue pen at 3" }, Execute("DO pen", "[item]", action));
         Assert.Equal(new[] { "+15551234 No result found" }, Execute("DO tea", "[item]", action));
+        action.TableName = "Missing";
+        Assert.Empty(Execute("DO pen", "[item]", action));
+        Assert.Equal(0, OpenHandles(file));
     }
 
     [Fact]
@@ -65,6 +80,9 @@ public class ActionTests
         Action_Insert action = new Action_Insert { ActionName = "DO", ActionFormat = "[item]", Connector = Action_Insert.Connectors.Odbc, ConnectionString = "Driver=SQLite3;Database=" + file, TableName = "Orders", Columns = "Item=[item],Phone=[PhoneNumber],Added=[Date]", HasResponse = true, ResponseColumns = "Item,Phone", ResponseFormat = "Saved [Item] for [Phone]" };
         Assert.Equal(new[] { "+15551234 Saved pen for +15551234" }, Execute("DO pen", "[item]", action));
         Assert.Equal("pen|+15551234|" + DateTime.Now.Year, ProgramTests.Sql(file, "SELECT Item, Phone, substr(Added, 1, 4) FROM Orders;").Trim());
+        action.TableName = "Missing";
+        Assert.Empty(Execute("DO cup", "[item]", action));
+        Assert.Equal(0, OpenHandles(file));
     }
 
     [Fact]
@@ -79,7 +97,7 @@ public class ActionTests
             for (int i = 0; i < 2; i++)
             {
                 HttpListenerContext context = listener.GetContext();
-                received += context.Request.HttpMethod + " " + context.Request.Url.Query + new StreamReader(context.Request.InputStream).ReadToEnd().Trim() + ";";
+                received += context.Request.HttpMethod + " " + context.Request.Url.Query + new StreamReader(context.Request.InputStream).ReadToEnd() + ";";
                 StreamWriter writer = new StreamWriter(context.Response.OutputStream);
                 writer.Write("Thanks");
                 writer.Close();
@@ -108,7 +126,7 @@ public class ActionTests
             client.Close();
         }).Start();
         Action_Forward2TCP action = new Action_Forward2TCP { ActionName = "DO", ActionFormat = "", IP = "127.0.0.1", Port = ((IPEndPoint)listener.LocalEndpoint).Port, HasResponse = true };
-        Assert.Equal(new[] { "+15551234 Got PhoneNumber=+15551234&message=pen 2" }, Execute("DO pen 2", "", action));
+        Assert.Equal(new[] { "+15551234 Got PhoneNumber=+15551234&message=pen%26x%3D1 2" }, Execute("DO pen&x=1 2", "", action));
         listener.Stop();
     }
 

@@ -77,8 +77,8 @@ namespace SMS_Server
                 if (Method == HttpMetod.POST)
                 {
                     StreamWriter sw = new StreamWriter(clsRequest.GetRequestStream());
-                    sw.WriteLine(data2);
-                    sw.Flush();
+                    sw.Write(data2);
+                    sw.Close();
                 }
 
                 HttpWebResponse webpageResponse = (HttpWebResponse)clsRequest.GetResponse();
@@ -96,6 +96,9 @@ namespace SMS_Server
                 EventLog1.MachineName = ".";
                 EventLog1.Source = "SMS Server";
                 EventLog1.WriteEntry("Error in Forward2HTTP: " + ex.Message, System.Diagnostics.EventLogEntryType.Error);
+                // An error status comes as a WebException whose response must still be closed.
+                if (ex is WebException && ((WebException)ex).Response != null)
+                    ((WebException)ex).Response.Close();
                 // On failure the sender gets nothing and the error goes to the Application event
                 // log.
                 result = "";
@@ -129,7 +132,7 @@ namespace SMS_Server
                     clsRequest.ContentLength = Encoding.UTF8.GetByteCount(data2);
                     StreamWriter sw = new StreamWriter(clsRequest.GetRequestStream());
                     sw.Write(data2);
-                    sw.Flush();
+                    sw.Close();
                 }
 
                 HttpWebResponse webpageResponse = (HttpWebResponse)clsRequest.GetResponse();
@@ -143,6 +146,8 @@ namespace SMS_Server
             catch (Exception ex)
             {
                 // Errors from this overload go to the ErrorList table of the usage database.
+                if (ex is WebException && ((WebException)ex).Response != null)
+                    ((WebException)ex).Response.Close();
                 result = "";
                 DataAccess da = new DataAccess(Global.GetUsageDatabaseName(), Global.DatabasePassword);
 

@@ -28,6 +28,14 @@ namespace SMS_Server
         {
             return actionID;
         }
+        /// <summary>
+        /// "%", "&", "=" and line breaks in the sender's words are percent-escaped, so they cannot
+        /// add fields or lines to the message.
+        /// </summary>
+        static string Escape(object value)
+        {
+            return Convert.ToString(value).Replace("%", "%25").Replace("&", "%26").Replace("=", "%3D").Replace("\r", "%0D").Replace("\n", "%0A");
+        }
         public bool GetResult(string PhoneNumber, object[] Params, out string result)
         {
             if (ActionFormat == "")
@@ -63,11 +71,11 @@ namespace SMS_Server
             for (int i = 0; i < ParamNames.Length; i++)
             {
                 if (message != "") message += "&";
-                message += ParamNames[i] + "=" + Params[i];
+                message += ParamNames[i] + "=" + Escape(Params[i]);
             }
+            TcpClient client = new TcpClient();
             try
             {
-                TcpClient client = new TcpClient();
                 client.Connect(System.Net.IPAddress.Parse(IP), Port);
                 client.SendTimeout = 1000;
                 client.ReceiveTimeout = 1000;
@@ -89,6 +97,7 @@ namespace SMS_Server
                 eventLog.MachineName = ".";
                 eventLog.Source = "SMS Server";
                 eventLog.WriteEntry("Error in Forward2TCP: " + ex.Message, System.Diagnostics.EventLogEntryType.Error);
+                client.Close();
 
                 result = "";
                 return false;
@@ -98,11 +107,11 @@ namespace SMS_Server
         public bool GetResult(string PhoneNumber, string data, out string result)
         {
             string message = "PhoneNumber=" + PhoneNumber;
-            message = message + "&message=" + data;
+            message = message + "&message=" + Escape(data);
 
+            TcpClient client = new TcpClient();
             try
             {
-                TcpClient client = new TcpClient();
                 client.Connect(System.Net.IPAddress.Parse(IP), Port);
                 client.SendTimeout = 1000;
                 client.ReceiveTimeout = 1000;
@@ -118,6 +127,7 @@ namespace SMS_Server
             }
             catch (Exception ex)
             {
+                client.Close();
                 result = "";
                 DataAccess db = new DataAccess(Global.GetUsageDatabaseName(), Global.DatabasePassword);
                 db.CommandString = "INSERT INTO ErrorList(ClassName, Args, Error, ErrorDate) VALUES (@ClassName, @Args, @Error, @ErrorDate)";

@@ -33,9 +33,9 @@ namespace SMS_Server
                 return true;
             }
 
+            iDataAccess da = null;
             try
             {
-                iDataAccess da = null;
                 if (Connector == Connectors.Odbc)
                     da = new OdbcDataAccess(ConnectionString);
                 else if (Connector == Connectors.OleDb)
@@ -166,6 +166,7 @@ namespace SMS_Server
                 EventLog1.MachineName = ".";
                 EventLog1.Source = "SMS Server";
                 EventLog1.WriteEntry("Error in Insert: " + ex.Message, System.Diagnostics.EventLogEntryType.Error);
+                if (da != null) da.Close();
 
                 string cmd = ActionName.ToUpper();
                 for (int z = 0; z < Params.Length; z++)
