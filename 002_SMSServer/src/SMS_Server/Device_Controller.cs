@@ -73,10 +73,14 @@ namespace SMS_Server
                         // is never held up by a long outbox.
                         if (Global.Outbox.Count > 0)
                         {
-                            SMSMessage msg = Global.Outbox[0];
+                            SMSMessage msg;
                             // The message leaves the outbox before sending, so if SendSMS throws
-                            // it is not retried.
-                            Global.Outbox.RemoveAt(0);
+                            // it is not retried. Other threads add to Outbox through Global.SendSMS.
+                            lock (Global.Outbox)
+                            {
+                                msg = Global.Outbox[0];
+                                Global.Outbox.RemoveAt(0);
+                            }
                             Global.DeviceManager.SendSMS(msg);
                             System.Threading.Thread.Sleep(100);
                         }
@@ -84,7 +88,8 @@ namespace SMS_Server
                         List<SMSMessage> messages = Global.DeviceManager.ReadIncommingSMS(GSMManager.ReadIncommingSMSType.REC_UNREAD);
                         foreach (var item in messages)
                         {
-                            Global.Inbox.Add(item);
+                            lock (Global.Inbox)
+                                Global.Inbox.Add(item);
                             // Each message is added to Inbox before being deleted from the modem,
                             // so a failed delete leaves it on the device rather than losing it.
                             Global.DeviceManager.DeleteExistingSMS(item.index);

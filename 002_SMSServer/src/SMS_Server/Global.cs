@@ -136,7 +136,8 @@ namespace SMS_Server
 			data = data.Replace("\n", " ");
 			data = data.Replace("[", "").Replace("]", "");
 			SMSMessage msg = new SMSMessage(to, data);
-			Outbox.Add(msg);
+			lock (Outbox)
+				Outbox.Add(msg);
 		}
 
 		public static void SendEmail(string to, string from, string subject, string data)
@@ -167,6 +168,8 @@ namespace SMS_Server
 
 				evl.WriteEntry("Error while sending e-mail:" + ex.Message, System.Diagnostics.EventLogEntryType.Information);
 			}
+			t.Dispose();
+			client.Dispose();
 		}
 
 		public static System.Net.IPAddress GetDefaultIP()
@@ -191,21 +194,25 @@ namespace SMS_Server
 		}
 		public static void IncreamentUsages(string functionName)
 		{
-			// As in Message_Processor, a failure is swallowed: a throw here would send
-			// Function.Execute into its "Unknown" branch.
+			// A failure is swallowed: a throw here would send Function.Execute into its "Unknown"
+			// branch.
+			DataAccess da = null;
 			try
 			{
-				DataAccess da = new DataAccess(GetUsageDatabaseName(), DatabasePassword);
+				da = new DataAccess(GetUsageDatabaseName(), DatabasePassword);
 				da.CommandString = "INSERT INTO Usages (FunctionName, UsageDate) VALUES (@FunctionName, @UsageDate);";
 				da.AddParameter("@FunctionName", functionName);
 				da.AddParameter("@UsageDate", DateTime.Now);
 				da.ExecuteNonQuery();
 				da.Close();
 			}
-			catch { }
+			catch
+			{
+				if (da != null) da.Close();
+			}
 		}
 		/// <summary>
-		/// Copies ManageConfig.sdf to config\config.src in 1 KB chunks. Returns false on any I/O
+		/// Copies ManageConfig.sdf to Config\config.src in 1 KB chunks. Returns false on any I/O
 		/// failure.
 		/// </summary>
 		static bool SaveBack()
@@ -215,12 +222,12 @@ namespace SMS_Server
 			if (baseDirectory[baseDirectory.Length - 1] == '\\')
 				baseDirectory = baseDirectory.Substring(0, baseDirectory.Length - 1);
 
+			System.IO.FileStream fs = null;
+			System.IO.FileStream fs_w = null;
 			try
 			{
-				System.IO.FileStream fs;
-
-				fs = new System.IO.FileStream(baseDirectory + "\\App_data\\ManageConfig.sdf", System.IO.FileMode.Open, System.IO.FileAccess.Read);
-				System.IO.FileStream fs_w = new System.IO.FileStream(baseDirectory + "\\config\\config.src", System.IO.FileMode.Create, System.IO.FileAccess.Write);
+				fs = new System.IO.FileStream(baseDirectory + "\\App_Data\\ManageConfig.sdf", System.IO.FileMode.Open, System.IO.FileAccess.Read);
+				fs_w = new System.IO.FileStream(baseDirectory + "\\Config\\config.src", System.IO.FileMode.Create, System.IO.FileAccess.Write);
 
 				int read;
 				long total = 0;
@@ -261,6 +268,8 @@ namespace SMS_Server
 			}
 			catch
 			{
+				if (fs_w != null) fs_w.Close();
+				if (fs != null) fs.Close();
 				return false;
 			}
 

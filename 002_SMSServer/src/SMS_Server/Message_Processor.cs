@@ -41,17 +41,22 @@ namespace SMS_Server
                     continue;
                 }
 
-                SMSMessage msg = Global.Inbox[0];
+                SMSMessage msg;
                 // Removed before processing, so a message that fails in Execute or the insert is
-                // not picked up again.
-                Global.Inbox.RemoveAt(0);
+                // not picked up again. The device controller adds to Inbox on its own thread.
+                lock (Global.Inbox)
+                {
+                    msg = Global.Inbox[0];
+                    Global.Inbox.RemoveAt(0);
+                }
 
                 // The result of Execute is stored as IsProcessed.
                 msg.IsProcessed = Function.Execute(msg);
 
+                DataAccess da = null;
                 try
                 {
-                    DataAccess da = new DataAccess(Global.GetUsageDatabaseName(), Global.DatabasePassword);
+                    da = new DataAccess(Global.GetUsageDatabaseName(), Global.DatabasePassword);
                     da.CommandString = "INSERT INTO Inbox (PhoneNumber, Message, IsProcessed, DateReceived) VALUES (@PhoneNumber, @Message, @IsProcessed, @DateReceived);";
                     da.AddParameter("@PhoneNumber", msg.PhoneNo);
                     da.AddParameter("@Message", msg.Message);
@@ -61,7 +66,11 @@ namespace SMS_Server
                     da.ExecuteNonQuery();
                     da.Close();
                 }
-                catch { }
+                catch (System.Exception ex)
+                {
+                    if (da != null) da.Close();
+                    log.WriteEntry("Error storing the message from " + msg.PhoneNo + ": " + msg.Message + ": " + ex.Message, System.Diagnostics.EventLogEntryType.Error);
+                }
 
 
                 System.Threading.Thread.Sleep(100);

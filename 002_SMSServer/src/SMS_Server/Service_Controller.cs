@@ -133,6 +133,7 @@ namespace SMS_Server
                 }
                 System.Threading.Thread.Sleep(100);
             }
+            client.Close();
         }
         private string getFunctions()
         {
