@@ -18,6 +18,7 @@ public class ProgramTests
     const string Modem = "StandIn GSM Modem," + Imei + ",+15550000,/dev/ttyUSB0";
     const string ConfigFile = "/usr/share/Config/config.src";
     const string UsagesFile = "/usr/share/App_Data/Usages.sdf";
+    const string Password = "s3cret";
 
     [Fact]
     public void AnswersAnSmsAndTheControlPort()
@@ -25,7 +26,7 @@ public class ProgramTests
         File.Delete(UsagesFile);
         Directory.CreateDirectory(Path.GetDirectoryName(ConfigFile));
         File.Copy(Root + "/stubs/download/downloads/config.txt", ConfigFile, true);
-        Sql(ConfigFile, "INSERT INTO Functions VALUES('HELLO',1,''); INSERT INTO Action_Static VALUES('HELLO','HELLO','Hello there',1); INSERT INTO General_Config VALUES('IMEI','" + Imei + "');");
+        Sql(ConfigFile, "INSERT INTO Functions VALUES('HELLO',1,''); INSERT INTO Action_Static VALUES('HELLO','HELLO','Hello there',1); INSERT INTO General_Config VALUES('IMEI','" + Imei + "'); INSERT INTO General_Config VALUES('ServicePassword','" + Password + "');");
         using (Started program = new Started())
         {
             WaitFor(() => Ask("CD") == Modem);
@@ -42,24 +43,24 @@ public class ProgramTests
             Assert.Equal("0", Ask("NPQ"));
             Assert.Equal("64", Ask("SQ"));
             Assert.Equal("Invalid command", Ask("HELP"));
+            Assert.Equal(Modem, Ask("DL"));
         }
     }
 
     [Fact]
-    public void FirstStartDownloadsTheConfigurationAndListsTheModem()
+    public void FirstStartDownloadsTheConfigurationAndRefusesTheControlPort()
     {
         File.Delete(ConfigFile);
         using (Started program = new Started())
         {
-            WaitFor(() => Ask("DL") == Modem);
-            Assert.Equal("", Ask("CD"));
-            Assert.Equal("Unknown", Ask("GF"));
-            Assert.True(File.Exists(ConfigFile));
+            WaitFor(() => Ask("GF") == "Access denied");
+            Assert.Equal(File.ReadAllBytes(Root + "/stubs/download/downloads/config.txt"), File.ReadAllBytes(ConfigFile));
         }
     }
 
     /// <summary>
-    /// Sends one command with its lines to the control port and returns the answer line.
+    /// Sends the password and one command with its lines to the control port and returns the
+    /// answer line.
     /// </summary>
     static string Ask(params string[] lines)
     {
@@ -68,7 +69,7 @@ public class ProgramTests
             client.Connect(Global.GetDefaultIP(), 2000);
             client.ReceiveTimeout = 20000;
             StreamWriter writer = new StreamWriter(client.GetStream());
-            writer.Write(string.Join("\n", lines) + "\n");
+            writer.Write(Password + "\n" + string.Join("\n", lines) + "\n");
             writer.Flush();
             return new StreamReader(client.GetStream()).ReadLine();
         }

@@ -481,6 +481,14 @@ namespace SMS_Server_Manager
                 db.ExecuteNonQuery();
             }
 
+            db.ClearParameters();
+            db.CommandString = "SELECT ParamValue FROM General_Config WHERE ParamName=@ParamName;";
+            db.AddParameter("@ParamName", "ServicePassword");
+            db.ExecuteReader();
+            if (db.Reader.Read())
+                Global.ServicePassword = db.Reader.GetString(0);
+            db.Reader.Close();
+
             db.Close();
 
             IntParam label24 = fproc;

@@ -16,6 +16,7 @@ namespace SMS_Server
 		public static DateTime ExpiryDate;
 		public static bool IsValidSerial;
 		public static string IMEI;
+		public static string ServicePassword;
 		public static string ProductID = "SMSSERVER2011.13";
 		public static string[] AllowedCountryCodes = null;
 

@@ -85,6 +85,24 @@ namespace SMS_Server
             StreamReader reader = new StreamReader(clientStream );
             StreamWriter writer = new StreamWriter(clientStream );
 
+            // The first line must be the ServicePassword setting; with none set, every client is
+            // refused.
+            try
+            {
+                if (reader.ReadLine() != Global.ServicePassword || String.IsNullOrEmpty(Global.ServicePassword))
+                {
+                    writer.WriteLine("Access denied");
+                    writer.Flush();
+                    client.Close();
+                    return;
+                }
+            }
+            catch
+            {
+                client.Close();
+                return;
+            }
+
             while (!Global.ShuttingDown)
             {
                 try
