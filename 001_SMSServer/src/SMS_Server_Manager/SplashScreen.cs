@@ -88,14 +88,16 @@ namespace SMS_Server_Manager
             // Check existance of config texts
             if (!File.Exists(app_path + "\\Config\\config.src"))
             {
+                HttpWebResponse res = null;
+                FileStream stream = null;
                 try
                 {
                     StringParam label5 = labelsrc;
                     this.Invoke(label5, new object[] { "Connecting to Obvevik..." });
 
-                    HttpWebRequest req = (HttpWebRequest)WebRequest.Create("http://obvevik.com/downloads/config.txt");
+                    HttpWebRequest req = (HttpWebRequest)WebRequest.Create("https://obvevik.com/downloads/config.txt");
                     req.Method = "GET";
-                    HttpWebResponse res = (HttpWebResponse)req.GetResponse();
+                    res = (HttpWebResponse)req.GetResponse();
 
                     Stream st = res.GetResponseStream();
 
@@ -106,7 +108,7 @@ namespace SMS_Server_Manager
                     long total = res.ContentLength;
                     long Total_Downloaded = 0;
                     byte[] downBuffer = new byte[1024];
-                    FileStream stream = new FileStream(app_path + "\\Config\\config.src", FileMode.Create, FileAccess.Write);
+                    stream = new FileStream(app_path + "\\Config\\config.src", FileMode.Create, FileAccess.Write);
 
                     while (true)
                        {
@@ -131,15 +133,26 @@ namespace SMS_Server_Manager
                         }
                         Total_Downloaded += cur_Size;
 
+                        // A server that sends no length (-1) leaves the progress at 0%.
                         IntParam label7 = fproc;
-                        this.Invoke(label7, new object[] { (int)(Total_Downloaded * 100 / total) });
+                        this.Invoke(label7, new object[] { total > 0 ? (int)(Total_Downloaded * 100 / total) : 0 });
                     }
+                    // A connection that drops early ends the reads as if the file were complete.
+                    if (total >= 0 && Total_Downloaded != total)
+                        throw new IOException("The download of config.src is incomplete.");
                     stream.Close();
                     res.Close();
                     req.Abort();
                 }
                 catch
                 {
+                    // A partial file would be taken as the configuration at the next start.
+                    if (stream != null)
+                    {
+                        stream.Close();
+                        File.Delete(app_path + "\\Config\\config.src");
+                    }
+                    if (res != null) res.Close();
                     StringParam label8 = msgproc;
                     this.Invoke(label8, new object[] { "Network error. Please check the internet connection and re-start the application." });
                     return;
@@ -168,10 +181,12 @@ namespace SMS_Server_Manager
             }
             StringParam label12 = labelsrc;
             this.Invoke(label12, new object[] { "Generating cache..." });
+            FileStream rstream = null;
+            FileStream wstream = null;
             try
             {
-                FileStream rstream = new FileStream(app_path+"\\Config\\config.src", FileMode.Open, FileAccess.Read);
-                FileStream wstream = new FileStream(cache_file_path, FileMode.Create, FileAccess.Write);
+                rstream = new FileStream(app_path+"\\Config\\config.src", FileMode.Open, FileAccess.Read);
+                wstream = new FileStream(cache_file_path, FileMode.Create, FileAccess.Write);
 
                 int Size = 0;
                 long total = rstream.Length;
@@ -208,6 +223,8 @@ namespace SMS_Server_Manager
             }
             catch
             {
+                if (wstream != null) wstream.Close();
+                if (rstream != null) rstream.Close();
                 StringParam label14 = msgproc;
                 this.Invoke(label14, new object[] { "Caching error, Please re-start the computer and try again." });
                 return;
