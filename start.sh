@@ -9,7 +9,7 @@ exe=bin/Debug/net48/SMS_Server_Manager.exe
 lib=stubs/modem/ptyioctl.so
 dotnet build -v q -nologo -clp:ErrorsOnly SMS_Server_Manager.csproj >&2 || exit 1
 [ -f $lib ] || gcc -shared -fPIC -o $lib stubs/modem/ptyioctl.c -ldl || exit 1
-host=$(grep -o 'https://[^/]*' 001_SMSServer/src/SMS_Server_Manager/SplashScreen.cs | cut -c9-)
+host=$(grep -o 'https://[^/]*' SMS_Server_Manager/SplashScreen.cs | cut -c9-)
 grep -q " $host\$" /etc/hosts || echo "127.0.0.1 $host" >> /etc/hosts
 # The download stand-in serves HTTPS with a certificate for the host, made once and trusted here;
 # update-ca-certificates hands it on to Mono's store too.
