@@ -46,44 +46,36 @@ namespace SMS_Server_Manager
                 app_path = app_path.Substring(0, app_path.Length-1);
             }
             
-            IntParam fproc = UpdateProgress;
-            IntParam oproc = UpdateOverAllProgress;
-            StringParam labelsrc = UpdateStatus;
-            StringParam msgproc = ShowMessage;
+            IntParam updateProgress = UpdateProgress;
+            IntParam updateOverallProgress = UpdateOverAllProgress;
+            StringParam updateStatus = UpdateStatus;
+            StringParam showMessage = ShowMessage;
             StringParam loadForm = LoadForm;
 
-            StringParam label = labelsrc;
-            this.Invoke(label, new object[] { "Checking directory..." });
+            this.Invoke(updateStatus, new object[] { "Checking directory..." });
             
             if (!Directory.Exists(app_path + "\\Config"))
             {
-                StringParam label1 = labelsrc;
-                this.Invoke(label1, new object[] { "Creating Directory..." });
+                this.Invoke(updateStatus, new object[] { "Creating Directory..." });
 
                 Directory.CreateDirectory(app_path + "\\Config");
             }
 
-            StringParam label2 = labelsrc;
-            this.Invoke(label2, new object[] { "Checking directory..." });
+            this.Invoke(updateStatus, new object[] { "Checking directory..." });
             if (!Directory.Exists(app_path + "\\App_Data"))
             {
-                StringParam label3 = labelsrc;
-                this.Invoke(label3, new object[] { "Creating Directory..." });
+                this.Invoke(updateStatus, new object[] { "Creating Directory..." });
 
                 Directory.CreateDirectory(app_path + "\\App_Data");
             }
 
-            StringParam labela = labelsrc;
-            this.Invoke(labela, new object[] { "Generating Identity..." });
+            this.Invoke(updateStatus, new object[] { "Generating Identity..." });
 
-            IntParam sqSrc = fproc;
-            this.Invoke(sqSrc, new object[] { 100 });
+            this.Invoke(updateProgress, new object[] { 100 });
 
-            IntParam primpSrc = oproc;
-            this.Invoke(primpSrc, new object[] { 10 });
+            this.Invoke(updateOverallProgress, new object[] { 10 });
 
-            StringParam label4 = labelsrc;
-            this.Invoke(label4, new object[] { "Checking file..." });
+            this.Invoke(updateStatus, new object[] { "Checking file..." });
 
             // Check existance of config texts
             if (!File.Exists(app_path + "\\Config\\config.src"))
@@ -92,8 +84,7 @@ namespace SMS_Server_Manager
                 FileStream stream = null;
                 try
                 {
-                    StringParam label5 = labelsrc;
-                    this.Invoke(label5, new object[] { "Connecting to Obvevik..." });
+                    this.Invoke(updateStatus, new object[] { "Connecting to Obvevik..." });
 
                     HttpWebRequest req = (HttpWebRequest)WebRequest.Create("https://obvevik.com/downloads/config.txt");
                     req.Method = "GET";
@@ -101,8 +92,7 @@ namespace SMS_Server_Manager
 
                     Stream st = res.GetResponseStream();
 
-                    StringParam label6 = labelsrc;
-                    this.Invoke(label6, new object[] { "Downloading Config.src..." });
+                    this.Invoke(updateStatus, new object[] { "Downloading Config.src..." });
 
                     int cur_Size = 0;
                     long total = res.ContentLength;
@@ -134,8 +124,7 @@ namespace SMS_Server_Manager
                         Total_Downloaded += cur_Size;
 
                         // A server that sends no length (-1) leaves the progress at 0%.
-                        IntParam label7 = fproc;
-                        this.Invoke(label7, new object[] { total > 0 ? (int)(Total_Downloaded * 100 / total) : 0 });
+                        this.Invoke(updateProgress, new object[] { total > 0 ? (int)(Total_Downloaded * 100 / total) : 0 });
                     }
                     // A connection that drops early ends the reads as if the file were complete.
                     if (total >= 0 && Total_Downloaded != total)
@@ -153,20 +142,17 @@ namespace SMS_Server_Manager
                         File.Delete(app_path + "\\Config\\config.src");
                     }
                     if (res != null) res.Close();
-                    StringParam label8 = msgproc;
-                    this.Invoke(label8, new object[] { "Network error. Please check the internet connection and re-start the application." });
+                    this.Invoke(showMessage, new object[] { "Network error. Please check the internet connection and re-start the application." });
                     return;
                 }
             } 
 
-            IntParam label9 = oproc;
-            this.Invoke(label9, new object[] { 20 });
+            this.Invoke(updateOverallProgress, new object[] { 20 });
 
             String cache_file_path = app_path + "\\App_Data\\ManageConfig.sdf";
             if (File.Exists(cache_file_path))
             {
-                StringParam label10 = labelsrc;
-                this.Invoke(label10, new object[] { "Clearing cache..." });
+                this.Invoke(updateStatus, new object[] { "Clearing cache..." });
 
                 try
                 {
@@ -174,13 +160,11 @@ namespace SMS_Server_Manager
                 }
                 catch
                 {
-                    StringParam label11 = msgproc;
-                    this.Invoke(label11, new object[] { "An instance of Server Manager is already runing. Please re-start the computer and try again." });
+                    this.Invoke(showMessage, new object[] { "An instance of Server Manager is already runing. Please re-start the computer and try again." });
                     return;
                 }
             }
-            StringParam label12 = labelsrc;
-            this.Invoke(label12, new object[] { "Generating cache..." });
+            this.Invoke(updateStatus, new object[] { "Generating cache..." });
             FileStream rstream = null;
             FileStream wstream = null;
             try
@@ -190,7 +174,7 @@ namespace SMS_Server_Manager
 
                 int Size = 0;
                 long total = rstream.Length;
-                long Total_Downloaded = 0;
+                long Total_Copied = 0;
                 byte[] Buffer = new byte[1024];
                 while (true)
                 {
@@ -213,10 +197,9 @@ namespace SMS_Server_Manager
                         }
                         wstream.Write(NEWBytes, 0, Size);
                     }
-                    Total_Downloaded += Size;
+                    Total_Copied += Size;
 
-                    IntParam label13 = fproc;
-                    this.Invoke(label13, new object[] { (int)(Total_Downloaded * 100 / total) });
+                    this.Invoke(updateProgress, new object[] { (int)(Total_Copied * 100 / total) });
                 }
                 wstream.Close();
                 rstream.Close();
@@ -225,8 +208,7 @@ namespace SMS_Server_Manager
             {
                 if (wstream != null) wstream.Close();
                 if (rstream != null) rstream.Close();
-                StringParam label14 = msgproc;
-                this.Invoke(label14, new object[] { "Caching error, Please re-start the computer and try again." });
+                this.Invoke(showMessage, new object[] { "Caching error, Please re-start the computer and try again." });
                 return;
             }
             String usages_file_path = app_path + "\\App_Data\\Usages.sdf";
@@ -237,14 +219,11 @@ namespace SMS_Server_Manager
                 frstream.Write(global::SMS_Server_Manager.Properties.Resources.Usages, 0, global::SMS_Server_Manager.Properties.Resources.Usages.Length);
                 frstream.Close();
             }
-            IntParam labelx = oproc;
-            this.Invoke(labelx, new object[] { 30 });
+            this.Invoke(updateOverallProgress, new object[] { 30 });
             
-            StringParam labely = labelsrc;
-            this.Invoke(labely, new object[] { "Loading functions..." });
+            this.Invoke(updateStatus, new object[] { "Loading functions..." });
 
-            IntParam labelz = fproc;
-            this.Invoke(labelz, new object[] { 0 });
+            this.Invoke(updateProgress, new object[] { 0 });
 
             DataAccess db = new DataAccess(Global.GetConfigurationDatabaseName(), Global.DatabasePassword);
 
@@ -277,8 +256,7 @@ namespace SMS_Server_Manager
             catch
             {
                 File.Delete(app_path + "\\Config\\config.src");
-                StringParam msg1 = msgproc;
-                this.Invoke(msg1, new object[] { "Cleaning up old data. Please restart the application. Your configuration data will be lost." });
+                this.Invoke(showMessage, new object[] { "Cleaning up old data. Please restart the application. Your configuration data will be lost." });
                 return;
             }
 
@@ -300,11 +278,9 @@ namespace SMS_Server_Manager
                 }
                 db.Reader.Close();
 
-                IntParam labeld = fproc;
-                this.Invoke(labeld, new object[] { (int)(((decimal)j / (decimal)Global.Tasks.Count)*100) });
+                this.Invoke(updateProgress, new object[] { (int)(((decimal)j / Global.Tasks.Count)*100) });
 
-                IntParam labell = oproc;
-                this.Invoke(labell, new object[] { 30+(int)(((decimal)j / (decimal)Global.Tasks.Count) * 50) });
+                this.Invoke(updateOverallProgress, new object[] { 30+(int)(((decimal)j / Global.Tasks.Count) * 50) });
 
                 db.ClearParameters();
                 db.CommandString = "SELECT * FROM Action_SMS_Email WHERE FunctionName=@FunctionName;";
@@ -316,8 +292,8 @@ namespace SMS_Server_Manager
                     action.ActionFormat = fun.ParamFormat;
                     action.ActionName = fun.FunctionName;
                     action.Address = db.Reader.GetString(2);
-                    String di_mod = db.Reader.GetString(3);
-                    if (di_mod.ToUpper() == "SMS")
+                    String mode = db.Reader.GetString(3);
+                    if (mode.ToUpper() == "SMS")
                         action.Mode = Action_SMS_Email.SendingMode.SMS;
                     else
                         action.Mode = Action_SMS_Email.SendingMode.EMAIL;
@@ -326,11 +302,9 @@ namespace SMS_Server_Manager
                 }
                 db.Reader.Close();
 
-                IntParam labelb = fproc;
-                this.Invoke(labelb, new object[] { (int)(((decimal)j / (decimal)Global.Tasks.Count) * 100) });
+                this.Invoke(updateProgress, new object[] { (int)(((decimal)j / Global.Tasks.Count) * 100) });
 
-                IntParam labelm = oproc;
-                this.Invoke(labelm, new object[] { 30 + (int)(((decimal)j / (decimal)Global.Tasks.Count) * 50) });
+                this.Invoke(updateOverallProgress, new object[] { 30 + (int)(((decimal)j / Global.Tasks.Count) * 50) });
 
                 db.ClearParameters();
                 db.CommandString = "SELECT * FROM Action_ToHTTP WHERE FunctionName=@FunctionName;";
@@ -353,11 +327,9 @@ namespace SMS_Server_Manager
                 }
                 db.Reader.Close();
 
-                IntParam labelc = fproc;
-                this.Invoke(labelc, new object[] { (int)(((decimal)j / (decimal)Global.Tasks.Count) * 100) });
+                this.Invoke(updateProgress, new object[] { (int)(((decimal)j / Global.Tasks.Count) * 100) });
 
-                IntParam labeln = oproc;
-                this.Invoke(labeln, new object[] { 30 + (int)(((decimal)j / (decimal)Global.Tasks.Count) * 50) });
+                this.Invoke(updateOverallProgress, new object[] { 30 + (int)(((decimal)j / Global.Tasks.Count) * 50) });
 
                 db.ClearParameters();
                 db.CommandString = "SELECT * FROM Action_ToTCP WHERE FunctionName=@FunctionName;";
@@ -376,11 +348,9 @@ namespace SMS_Server_Manager
                 }
                 db.Reader.Close();
 
-                IntParam labele = fproc;
-                this.Invoke(labele, new object[] { (int)(((decimal)j / (decimal)Global.Tasks.Count) * 100) });
+                this.Invoke(updateProgress, new object[] { (int)(((decimal)j / Global.Tasks.Count) * 100) });
 
-                IntParam labelo = oproc;
-                this.Invoke(labelo, new object[] { 30 + (int)(((decimal)j / (decimal)Global.Tasks.Count) * 50) });
+                this.Invoke(updateOverallProgress, new object[] { 30 + (int)(((decimal)j / Global.Tasks.Count) * 50) });
                 
                 db.ClearParameters();
                 db.CommandString = "SELECT * FROM Action_Search WHERE FunctionName=@FunctionName;";
@@ -409,11 +379,9 @@ namespace SMS_Server_Manager
                 }
                 db.Reader.Close();
 
-                IntParam labelf = fproc;
-                this.Invoke(labelf, new object[] { (int)(((decimal)j / (decimal)Global.Tasks.Count) * 100) });
+                this.Invoke(updateProgress, new object[] { (int)(((decimal)j / Global.Tasks.Count) * 100) });
 
-                IntParam labelp = oproc;
-                this.Invoke(labelp, new object[] { 30 + (int)(((decimal)j / (decimal)Global.Tasks.Count) * 50) });
+                this.Invoke(updateOverallProgress, new object[] { 30 + (int)(((decimal)j / Global.Tasks.Count) * 50) });
                 
                 db.ClearParameters();
                 db.CommandString = "SELECT * FROM Action_Insert WHERE FunctionName=@FunctionName;";
@@ -446,18 +414,14 @@ namespace SMS_Server_Manager
                 }
                 db.Reader.Close();
 
-                IntParam label16 = fproc;
-                this.Invoke(label16, new object[] { (int)((++j / (decimal)Global.Tasks.Count) * 100) });
+                this.Invoke(updateProgress, new object[] { (int)((++j / (decimal)Global.Tasks.Count) * 100) });
 
-                IntParam label17 = oproc;
-                this.Invoke(label17, new object[] { 30 + (int)((j / (decimal)Global.Tasks.Count) * 50) });
+                this.Invoke(updateOverallProgress, new object[] { 30 + (int)((j / (decimal)Global.Tasks.Count) * 50) });
             }
 
-            StringParam label20 = labelsrc;
-            this.Invoke(label20, new object[] { "Loading configuration..." });
+            this.Invoke(updateStatus, new object[] { "Loading configuration..." });
 
-            IntParam label21 = fproc;
-            this.Invoke(label21, new object[] { 0 });
+            this.Invoke(updateProgress, new object[] { 0 });
             //Load Confuration
 
             db.ClearParameters();
@@ -508,20 +472,15 @@ namespace SMS_Server_Manager
 
             db.Close();
 
-            IntParam label24 = fproc;
-            this.Invoke(label24, new object[] { 45 });
+            this.Invoke(updateProgress, new object[] { 45 });
             
-            StringParam label25 = labelsrc;
-            this.Invoke(label25, new object[] { "Validating configuration..." });
+            this.Invoke(updateStatus, new object[] { "Validating configuration..." });
 
-            IntParam label26 = fproc;
-            this.Invoke(label26, new object[] { 100 });
+            this.Invoke(updateProgress, new object[] { 100 });
 
-            IntParam label27 = oproc;
-            this.Invoke(label27, new object[] { 100 });
+            this.Invoke(updateOverallProgress, new object[] { 100 });
 
-            StringParam label28 = loadForm;
-            this.Invoke(label28, new object[] { "MainForm" });
+            this.Invoke(loadForm, new object[] { "MainForm" });
         }
 
         void UpdateProgress(int progress)
