@@ -9,11 +9,11 @@ public static class validators
         if (String.IsNullOrEmpty(Str)) { return false; }
         // Only letters, digits, space and ._-,?![] pass; any other character, including non-ASCII
         // letters, rejects the whole string.
-        String Level1 = "ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz._- ,1234567890?![]";
+        String AllowedCharacters = "ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz._- ,1234567890?![]";
 
         foreach (char c in Str)
         {
-            if (Level1.IndexOf(c) < 0) { return false; }
+            if (AllowedCharacters.IndexOf(c) < 0) { return false; }
         }
         return true;
     }
@@ -24,11 +24,11 @@ public static class validators
         if (PhoneNumber[0] != '+') { return false; }
         // Counts the '+', so at least five digits must follow it.
         if (PhoneNumber.Length < 6) { return false; }
-        String Level1 = "1234567890";
+        String AllowedCharacters = "1234567890";
         PhoneNumber = PhoneNumber.Substring(1);
         foreach (char c in PhoneNumber)
         {
-            if (Level1.IndexOf(c) < 0) { return false; }
+            if (AllowedCharacters.IndexOf(c) < 0) { return false; }
         }
         return true;
     }
@@ -38,7 +38,7 @@ public static class validators
         {
             // The parse result is discarded; only whether the constructor throws decides validity,
             // and null also returns false.
-            MailAddress mail = new MailAddress(email);
+            new MailAddress(email);
             return true;
         }
         catch
@@ -67,7 +67,7 @@ public static class validators
         try
         {
             // IPv6 strings are accepted as well as IPv4.
-            IPAddress ipa = IPAddress.Parse(ip);
+            IPAddress.Parse(ip);
             return true;
         }
         catch
@@ -80,7 +80,7 @@ public static class validators
         try
         {
             // Values outside the int range throw OverflowException and return false.
-            int x = int.Parse(Int);
+            int.Parse(Int);
             return true;
         }
         catch
