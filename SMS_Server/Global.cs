@@ -40,7 +40,7 @@ namespace SMS_Server
 
 			string[] portNames = System.IO.Ports.SerialPort.GetPortNames();
 
-			string temp = "";
+			string listedIMEIs = "";
 
 			Devices.Clear();
 
@@ -50,8 +50,6 @@ namespace SMS_Server
 				{
 					if (man.SMSConfig(portName))
 					{
-						string identification = man.DeviceIdentity;
-
 						// A modem that does not report its manufacturer, model and IMEI is not
 						// listed.
 						if ((man.Manufacturer == "") || (man.Model == "") || (man.IMEI == ""))
@@ -60,9 +58,9 @@ namespace SMS_Server
 							continue;
 						}
 
-						// temp holds the IMEIs seen so far, comma-separated, so a modem answering
-						// on two ports is listed only once.
-						if (temp.IndexOf(man.IMEI) >= 0)
+						// listedIMEIs holds the IMEIs seen so far, comma-separated, so a modem
+						// answering on two ports is listed only once.
+						if (listedIMEIs.IndexOf(man.IMEI) >= 0)
 						{
 							man.Close();
 							continue;
@@ -74,10 +72,10 @@ namespace SMS_Server
 
 						Devices.Add(newdevice);
 
-						if (temp != "")
-							temp += ", ";
+						if (listedIMEIs != "")
+							listedIMEIs += ", ";
 
-						temp += man.IMEI;
+						listedIMEIs += man.IMEI;
 						man.Close();
 					}
 				}
@@ -144,11 +142,11 @@ namespace SMS_Server
 		public static void SendEmail(string to, string from, string subject, string data)
 		{
 			from = "Example SMS Server<smsserver@mailhost.example>";
-			System.Net.Mail.MailMessage t = new System.Net.Mail.MailMessage(from, to);
+			System.Net.Mail.MailMessage message = new System.Net.Mail.MailMessage(from, to);
 
-			t.Subject = subject;
-			t.Body = data;
-			t.IsBodyHtml = true;
+			message.Subject = subject;
+			message.Body = data;
+			message.IsBodyHtml = true;
 
 			System.Net.Mail.SmtpClient client = new System.Net.Mail.SmtpClient("smtp.mailhost.example", 587);
 			client.UseDefaultCredentials = false;
@@ -158,7 +156,7 @@ namespace SMS_Server
 			// Send failures are logged as Information and not rethrown, so callers never see them.
 			try
 			{
-				client.Send(t);
+				client.Send(message);
 			}
 			catch (Exception ex)
 			{
@@ -169,7 +167,7 @@ namespace SMS_Server
 
 				evl.WriteEntry("Error while sending e-mail:" + ex.Message, System.Diagnostics.EventLogEntryType.Information);
 			}
-			t.Dispose();
+			message.Dispose();
 			client.Dispose();
 		}
 
@@ -231,11 +229,6 @@ namespace SMS_Server
 				fs_w = new System.IO.FileStream(baseDirectory + "\\Config\\config.src", System.IO.FileMode.Create, System.IO.FileAccess.Write);
 
 				int read;
-				long total = 0;
-
-				read = 0;
-
-				long MaxBytes = fs.Length;
 
 				byte[] content = new byte[1024];
 
@@ -260,8 +253,6 @@ namespace SMS_Server
 
 						fs_w.Write(last, 0, read);
 					}
-
-					total = total + read;
 				}
 
 				fs_w.Close();
