@@ -167,13 +167,6 @@ namespace SMS_Server
                 EventLog1.Source = "SMS Server";
                 EventLog1.WriteEntry("Error in Insert: " + ex.Message, System.Diagnostics.EventLogEntryType.Error);
                 if (da != null) da.Close();
-
-                string cmd = ActionName.ToUpper();
-                for (int z = 0; z < Params.Length; z++)
-                {
-                    cmd += " ";
-                    cmd = cmd + "[" + Params[z] + "]";
-                }
                 result = "";
                 return false;
             }

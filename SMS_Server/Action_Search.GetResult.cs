@@ -102,8 +102,6 @@ namespace SMS_Server
 
                 da.ExecuteReader();
                 result = "";
-                string response = ResponseFormat;
-
 
                 bool first = false;
                 // Rows are numbered from 1 and the loop stops at a sixth row. Two rows A and B
@@ -149,13 +147,6 @@ namespace SMS_Server
                 EventLog1.Source = "SMS Server";
                 EventLog1.WriteEntry("Error in Search: " + ex.Message, System.Diagnostics.EventLogEntryType.Error);
                 if (da != null) da.Close();
-
-                string cmd = ActionName.ToUpper();
-                for (int z = 0; z < Params.Length; z++)
-                {
-                    cmd += " ";
-                    cmd = cmd + "[" + Params[z] + "]";
-                }
                 result = "";
                 return false;
             }
